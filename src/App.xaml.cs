@@ -1,0 +1,6 @@
+using System.Windows;
+
+namespace SudokuRunner {
+	public partial class App : Application {
+	}
+}
