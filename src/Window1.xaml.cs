@@ -136,6 +136,9 @@ namespace SudokuRunner {
 
 				return true;
 			}
+
+			if(answerGrid[place] == 0)	// an empty cell is unsolved
+				return false;
 			
 			int ix = 0;
 
@@ -181,7 +184,7 @@ namespace SudokuRunner {
 			if(!File.Exists(file))
 				return System.Text.ASCIIEncoding.ASCII.GetBytes("Output file not found");
 
-			BinaryReader reader = new BinaryReader(File.Open(file, FileMode.Open));
+			BinaryReader reader = new BinaryReader(File.Open(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
 			// Reads at most 82 bytes, so a grid file longer than 81 bytes is rejected by the
 			// length check below, and text output is cut to 82 characters.
 			byte [] rArray = reader.ReadBytes(82);
@@ -213,6 +216,7 @@ namespace SudokuRunner {
 			// run.
 			program.WaitForExit();
 			DateTime endTime = System.DateTime.Now;
+			program.Dispose();
 			TimeSpan elapsedTime = endTime - startTime;
 			return elapsedTime;
 		}
