@@ -46,7 +46,7 @@ namespace SudokuRunner {
 				TimeSpan timeElapsed = Execute(args);
 				title.Content = name + " (" + timeElapsed.TotalSeconds + " secs)";
 
-				byte [] aq = ReadFile(file);
+				byte [] puzzle = ReadFile(file);
 				byte [] ans = ReadFile(outputFile);
 
 				SolidColorBrush errorForeground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("red"));
@@ -84,7 +84,7 @@ namespace SudokuRunner {
 							// These are all in 0-9 internal format
 							if(ans[ansIndex] >= 0 && ans[ansIndex] <= 9) {
 								val.Content = Convert.ToChar(ans[ansIndex] + '0');
-								if(IsValidCell(aq, ans, K, L)) {
+								if(IsValidCell(puzzle, ans, K, L)) {
 									val.Foreground = good;
 								}
 								else {
@@ -93,9 +93,9 @@ namespace SudokuRunner {
 								}
 
 								// Cells that were non-zero in the input are clues and shown in
-								// bold; aq is indexed without a length check, so an input file
+								// bold; puzzle is indexed without a length check, so an input file
 								// shorter than 81 bytes fails here.
-								if(aq[ansIndex] > 0) {
+								if(puzzle[ansIndex] > 0) {
 									val.FontWeight = FontWeights.Bold;
 								}
 							}
