@@ -69,13 +69,13 @@ namespace SudokuRunner {
 
 					int ansIndex = 0;
 
-					for(int K=0;K<9;K++) {
-						for(int L=0;L<9;L++) {
+					for(int row=0;row<9;row++) {
+						for(int col=0;col<9;col++) {
 							Grid cell = new Grid();
 							cell.Margin = cellSpacing;
 							cell.Background = alternate;
-							Grid.SetRow(cell, K);
-							Grid.SetColumn(cell, L);
+							Grid.SetRow(cell, row);
+							Grid.SetColumn(cell, col);
 							answer.Children.Add(cell);
 
 							Label val = new Label();
@@ -84,7 +84,7 @@ namespace SudokuRunner {
 							// These are all in 0-9 internal format
 							if(ans[ansIndex] >= 0 && ans[ansIndex] <= 9) {
 								val.Content = Convert.ToChar(ans[ansIndex] + '0');
-								if(IsValidCell(puzzle, ans, K, L)) {
+								if(IsValidCell(puzzle, ans, row, col)) {
 									val.Foreground = good;
 								}
 								else {
