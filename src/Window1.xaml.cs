@@ -140,28 +140,28 @@ namespace SudokuRunner {
 			if(answerGrid[place] == 0)	// an empty cell is unsolved
 				return false;
 			
-			int ix = 0;
+			int count = 0;
 
 			for(int i=row*9;i<row*9+9;i++) {
 				// The cell counts itself, so a value unique in its row gives exactly 1.
 				if(answerGrid[place] == answerGrid[i])
-					ix++;
+					count++;
 			}
 			
-			if(ix != 1)	// must occur exactly once in row
+			if(count != 1)	// must occur exactly once in row
 				return false;
 			
-			ix = 0;
+			count = 0;
 
 			for(int i=col;i<81;i+=9) {
 				if(answerGrid[place] == answerGrid[i])
-					ix++;
+					count++;
 			}
 			
-			if(ix != 1)	// must occur exactly once in col
+			if(count != 1)	// must occur exactly once in col
 				return false;
 			
-			ix = 0;
+			count = 0;
 
 			// Index of the top-left cell of the 3x3 box; row 4, col 7 gives 3*9+6 = 33.
 			int start = (row/3)*3*9+(col/3)*3;
@@ -170,11 +170,11 @@ namespace SudokuRunner {
 				for(int j=0;j<3;++j) {
 					int cube = start + i*9 + j;
 					if(answerGrid[place] == answerGrid[cube])
-						ix++;
+						count++;
 				}
 			}
 			
-			if(ix != 1)	// must occur exactly once in cube
+			if(count != 1)	// must occur exactly once in cube
 				return false;
 
 			return true;
