@@ -217,8 +217,7 @@ namespace SudokuRunner {
 			program.WaitForExit();
 			DateTime endTime = System.DateTime.Now;
 			program.Dispose();
-			TimeSpan elapsedTime = endTime - startTime;
-			return elapsedTime;
+			return endTime - startTime;
 		}
 	}
 }
